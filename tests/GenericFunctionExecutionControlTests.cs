@@ -71,17 +71,21 @@ public class GenericFunctionExecutionControlTests : IDisposable
     public void ConnectCopiesTheFunctionAndRejectsBadInitStrings()
     {
         _function.IsEnabled = false;
+        _function.IsVisible = false;
         GenericFunctionExecutionControl control = Shown("<Init FunctionName=\"F1\"/>");
         Assert.Equal("Measure", ButtonOf(control).Text);
         Assert.False(ButtonOf(control).Enabled);
 
         Exception second = Assert.Throws<Exception>(() => control.Connect(_plugin, "<Init FunctionName=\"F1\"/>"));
         Assert.Contains("already", second.Message);
+        GenericFunctionExecutionControl unshown = new GenericFunctionExecutionControl();
         foreach (string bad in new[] { "<Init FunctionName=\"F1\" Color=\"red\"/>", "<Init FunctionName=\"F1\"" })
         {
-            Exception wrong = Assert.Throws<Exception>(() => new GenericFunctionExecutionControl().Connect(_plugin, bad));
+            Exception wrong = Assert.Throws<Exception>(() => unshown.Connect(_plugin, bad));
             Assert.Contains(bad, wrong.Message);
         }
+        // A failed Connect leaves the control free to connect; nothing handles HidePlugin here.
+        unshown.Connect(_plugin, "<Init FunctionName=\"F1\"/>");
     }
 
     [Fact]

@@ -131,6 +131,7 @@ namespace ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl
 			}
 			_connected = true;
 			_Plugin = plugin;
+			_FunctionParameters = null;
 			XmlDocument initData = new XmlDocument();
 			try
 			{
@@ -159,6 +160,7 @@ namespace ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl
 			}
 			catch(Exception e)
 			{
+				_connected = false;
 				throw new Exception("Initial string for the GenericFunctionExecutionControl is wrong: "+initString, e);
 			}
 
@@ -281,10 +283,10 @@ namespace ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl
 				{
 					if(_FunctionInfo.IsVisible)
 					{
-						ShowPlugin(this, null);
+						if(ShowPlugin != null) ShowPlugin(this, null);
 					}else
 					{
-						HidePlugin(this, null);
+						if(HidePlugin != null) HidePlugin(this, null);
 					}
 					buttonStartFunction.Visible = _FunctionInfo.IsVisible;
 				}
