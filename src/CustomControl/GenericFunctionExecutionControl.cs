@@ -3,7 +3,7 @@
  * init string passed to Connect. Connect looks up the function's info, optionally subscribes to a
  * parameter reference, and hooks plugin and function events. Each handler first moves itself onto
  * the UI thread, then updates shared state. The latest subscribed value is passed on each click,
- * and _FunctionId tracks the runs started here. Disconnect unhooks events and raises
+ * and _FunctionIds tracks the runs started here. Disconnect unhooks events and raises
  * OnDisconnected, either at once or after the plugin confirms the unsubscription.
  */
 using System;
@@ -32,7 +32,7 @@ namespace ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl
 		/// Ids returned by StartFunction for runs started by this control; an id leaves the list
 		/// when its start fails or its run finishes.
 		/// </summary>
-		private ArrayList _FunctionId;
+		private ArrayList _FunctionIds;
 		private IDtmFunction _FunctionInfo;
 
 		private string _FunctionParametersRef;
@@ -76,7 +76,7 @@ namespace ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl
 			OnUnsubscribedDelegate = new PluginEvents.OnUnsubscribedHandler(OnUnsubscribedMethod);
 			OnUpdateDelegate = new PluginEvents.OnUpdateHandler(OnUpdateMethod);
 
-			_FunctionId = new ArrayList();
+			_FunctionIds = new ArrayList();
 			_FunctionParameters = null;
 			_connected = false;
 		}
@@ -230,25 +230,25 @@ namespace ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl
 				}
 				// Recording the id lets the started and finished handlers ignore ids that are not
 				// in this list.
-				_FunctionId.Add(functionId);
+				_FunctionIds.Add(functionId);
 			}
 		}
 
 		private void OnFunctionStartedMethod(int functionId, bool success)
 		{
 			// Plugin events may arrive on another thread, so the handler re-invokes itself
-			// synchronously on the UI thread, where _FunctionId is read and changed; the other
+			// synchronously on the UI thread, where _FunctionIds is read and changed; the other
 			// handlers follow the same pattern.
 			if(this.InvokeRequired)
 			{
 				this.Invoke(OnFunctionStartedDelegate, new object[]{functionId, success});
 			}else
 			{
-				if(_FunctionId.Contains(functionId))
+				if(_FunctionIds.Contains(functionId))
 				{
 					// After a successful start the id stays in the list until
 					// OnFunctionFinishedMethod removes it.
-					if(!success) _FunctionId.Remove(functionId);
+					if(!success) _FunctionIds.Remove(functionId);
 				}
 			}
 		}
@@ -260,9 +260,9 @@ namespace ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl
 				this.Invoke(OnFunctionFinishedDelegate, new object[]{functionId, success});
 			}else
 			{
-				if(_FunctionId.Contains(functionId))
+				if(_FunctionIds.Contains(functionId))
 				{
-					_FunctionId.Remove(functionId);
+					_FunctionIds.Remove(functionId);
 				}
 			}
 		}
