@@ -1,7 +1,7 @@
 namespace ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl
 {
     /// <summary>
-    /// Plarform communication event definitions.
+    /// Platform communication event definitions.
     /// </summary>
     public class PluginEvents
     {
@@ -9,7 +9,7 @@ namespace ZenbeFen.Frameworks.GenericUI.GenericInterfaces.CustomControl
 
         public delegate void OnUnsubscribedHandler(int subscribeRequestIdentifier, bool success);
 
-        public delegate void OnUpdateHandler(int observerId, int objectId, object neValue);
+        public delegate void OnUpdateHandler(int observerId, int objectId, object newValue);
 
         public delegate void OnReadHandler(int readRequestIdentifier, bool success, object value);
 
